@@ -24,6 +24,26 @@ internal struct HWND__
     private int axp;
 }
 
+internal static unsafe class Module1
+{
+    [DllImport("kernel32")]
+    internal static extern HINSTANCE__* LoadLibraryExW(char* fileName, void* file, uint flags);
+
+    [DllImport("kernel32")]
+    internal static extern int FreeLibrary(HINSTANCE__* module);
+
+    [DllImport("kernel32")]
+    private static extern IntPtr GetProcAddress(HINSTANCE__* module, string name);
+
+    private delegate int RoMessageBoxProc(char* local, char* neutral, HWND__* hWnd, ulong templateId, uint flags, void* args);
+
+    internal static int RoMessageBox(HINSTANCE__* module, char* localPath, char* neutralPath, HWND__* hWnd, ulong templateId, uint flags, void* args)
+    {
+        var show = Marshal.GetDelegateForFunctionPointer<RoMessageBoxProc>(GetProcAddress(module, "RoMessageBox"));
+        return show(localPath, neutralPath, hWnd, templateId, flags, args);
+    }
+}
+
 namespace XeTResouceReader
 {
         public partial class ResopXeTWrapper : IDisposable
@@ -47,6 +67,17 @@ namespace XeTResouceReader
                 // Flag 8 is LOAD_WITH_ALTERED_SEARCH_PATH, so the library's dependencies are
                 // searched from its own folder first. Every message box call reuses this handle.
                 m_hResOpDll = Module1.LoadLibraryExW(ptr, null, 8u);
+            }
+
+            ~ResopXeTWrapper()
+            {
+                Dispose(false);
+            }
+
+            private unsafe void ReleaseNativeResources()
+            {
+                Module1.FreeLibrary(m_hResOpDll);
+                m_hResOpDll = null;
             }
 
             private void ReleaseWrapper()
