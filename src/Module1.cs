@@ -67,6 +67,7 @@ namespace XeTResouceReader
                 // Flag 8 is LOAD_WITH_ALTERED_SEARCH_PATH, so the library's dependencies are
                 // searched from its own folder first. Every message box call reuses this handle.
                 m_hResOpDll = Module1.LoadLibraryExW(ptr, null, 8u);
+                Marshal.FreeHGlobal((IntPtr)ptr);
             }
 
             ~ResopXeTWrapper()
@@ -91,7 +92,10 @@ namespace XeTResouceReader
                 IntPtr local = Marshal.StringToHGlobalUni(m_pLocal);
                 // The template number is cut to 16 bits before widening, so 65537 selects template
                 // 1. The local and neutral package paths are passed separately.
-                return Module1.RoMessageBox(m_hResOpDll, (char*)local.ToPointer(), (char*)neutral.ToPointer(), (HWND__*)hWnd.ToPointer(), (ulong)(ushort)templateNumber, 0u, null);
+                int result = Module1.RoMessageBox(m_hResOpDll, (char*)local.ToPointer(), (char*)neutral.ToPointer(), (HWND__*)hWnd.ToPointer(), (ulong)(ushort)templateNumber, 0u, null);
+                Marshal.FreeHGlobal(local);
+                Marshal.FreeHGlobal(neutral);
+                return result;
             }
 
             protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
