@@ -24,7 +24,7 @@ internal struct HWND__
     private int axp;
 }
 
-internal static unsafe class Module1
+internal static unsafe class NativeMethods
 {
     [DllImport("kernel32")]
     internal static extern HINSTANCE__* LoadLibraryExW(char* fileName, void* file, uint flags);
@@ -66,7 +66,7 @@ namespace XeTResouceReader
                 char* ptr = (char*)(void*)Marshal.StringToHGlobalUni(resopDllPath);
                 // Flag 8 is LOAD_WITH_ALTERED_SEARCH_PATH, so the library's dependencies are
                 // searched from its own folder first. Every message box call reuses this handle.
-                m_hResOpDll = Module1.LoadLibraryExW(ptr, null, 8u);
+                m_hResOpDll = NativeMethods.LoadLibraryExW(ptr, null, 8u);
                 Marshal.FreeHGlobal((IntPtr)ptr);
             }
 
@@ -77,7 +77,7 @@ namespace XeTResouceReader
 
             private unsafe void ReleaseNativeResources()
             {
-                Module1.FreeLibrary(m_hResOpDll);
+                NativeMethods.FreeLibrary(m_hResOpDll);
                 m_hResOpDll = null;
             }
 
@@ -92,7 +92,7 @@ namespace XeTResouceReader
                 IntPtr local = Marshal.StringToHGlobalUni(m_pLocal);
                 // The template number is cut to 16 bits before widening, so 65537 selects template
                 // 1. The local and neutral package paths are passed separately.
-                int result = Module1.RoMessageBox(m_hResOpDll, (char*)local.ToPointer(), (char*)neutral.ToPointer(), (HWND__*)hWnd.ToPointer(), (ulong)(ushort)templateNumber, 0u, null);
+                int result = NativeMethods.RoMessageBox(m_hResOpDll, (char*)local.ToPointer(), (char*)neutral.ToPointer(), (HWND__*)hWnd.ToPointer(), (ulong)(ushort)templateNumber, 0u, null);
                 Marshal.FreeHGlobal(local);
                 Marshal.FreeHGlobal(neutral);
                 return result;
