@@ -12,7 +12,7 @@ using Microsoft.VisualC;
 [System.Runtime.CompilerServices.NativeCppClass]
 internal struct HINSTANCE__
 {
-    private int axu;
+    private int unused;
 }
 
 [MiscellaneousBits(65)]
@@ -21,7 +21,7 @@ internal struct HINSTANCE__
 [System.Runtime.CompilerServices.NativeCppClass]
 internal struct HWND__
 {
-    private int axp;
+    private int unused;
 }
 
 internal static unsafe class NativeMethods
