@@ -63,7 +63,7 @@ namespace XeTResouceReader
                 m_pResMgri = IntPtr.Zero;
                 m_pLocal = localZipPath;
                 m_pNeutral = neutralZipPath;
-                char* ptr = (char*)(void*)Marshal.StringToHGlobalUni(resopDllPath);
+                char* ptr = (char*)Marshal.StringToHGlobalUni(resopDllPath);
                 // Flag 8 is LOAD_WITH_ALTERED_SEARCH_PATH, so the library's dependencies are
                 // searched from its own folder first. Every message box call reuses this handle.
                 m_hResOpDll = NativeMethods.LoadLibraryExW(ptr, null, 8u);
@@ -112,7 +112,7 @@ namespace XeTResouceReader
             {
                 Dispose(true);
                 // Native resources are already released, so the finalizer need not run.
-                System.GC.SuppressFinalize(this);
+                GC.SuppressFinalize(this);
             }
         }
 }
